@@ -1,0 +1,15 @@
+using UnityEngine;
+
+[System.Serializable]
+public class carCustomization : MonoBehaviour {
+
+	// Use this for initialization
+	public virtual void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	public virtual void Update () {
+	
+	}
+}
