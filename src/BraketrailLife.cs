@@ -29,7 +29,7 @@ public class braketrailLife : MonoBehaviour
 
     /// <summary>
     /// Shrinks once per physics step, not per rendered frame. At a 50 Hz physics rate, 0.001 is
-    /// 0.05 scale per second. The scale keeps falling below zero.
+    /// 0.05 scale per second. The scale stops at minScale.
     /// </summary>
-    public void FixedUpdate() => scale -= shrinkSpeed;
+    public void FixedUpdate() => scale = System.Math.Max(scale - shrinkSpeed, minScale);
 }

@@ -59,12 +59,12 @@ public class DriftCarController : MonoBehaviour
         // already set when the Space check below reads it.
         if (Input.GetKey(KeyCode.A)) StartCoroutine(Turn(0));
         if (Input.GetKey(KeyCode.D)) StartCoroutine(Turn(1));
+        if (Input.GetKey(KeyCode.W)) StartCoroutine(Accelerate());
 
         // turnDirection is reset to 2 at the end of each frame, so Space only oversteers on frames
         // where A or D is also held.
         if (Input.GetKey(KeyCode.Space)) { if (turnDirection == 0) OverSteer(0); if (turnDirection == 1) OverSteer(1); }
 
-        if (Input.GetKey(KeyCode.W)) StartCoroutine(Accelerate());
         if (Input.GetKey(KeyCode.S)) StartCoroutine(Brake());
     }
 

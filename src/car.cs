@@ -306,7 +306,7 @@ public class car : MonoBehaviour
         else { rearSlipAmount = gearedSlip; }
         rearSlipping = true;
 
-        yield return new WaitForFixedUpdate();
+        yield return new WaitForEndOfFrame();
 
         rearSlipping = false;
     }

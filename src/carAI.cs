@@ -103,8 +103,7 @@ public class carAI : MonoBehaviour
         // a division by zero.
         float calculateTurnDistance = (speedInKPH / 3.6f) / turnDistanceCalculator;
         turnDistance = (int)Mathf.Lerp(minTurnDistance, maxTurnDistance, calculateTurnDistance);
-        // This uses turnDistanceCalculator, not driftDistanceCalculator.
-        float calculateDriftDistance = (speedInKPH / 3.6f) / turnDistanceCalculator;
+        float calculateDriftDistance = (speedInKPH / 3.6f) / driftDistanceCalculator;
         if (useIndividualAdaptiveDriftDistance)
             driftDistance = (int)Mathf.Lerp(minDriftDistance, maxDriftDistance, calculateDriftDistance);
         else
