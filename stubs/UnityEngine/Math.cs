@@ -39,12 +39,12 @@ namespace UnityEngine
 
     public struct Quaternion
     {
-        public float x;
-        public float y;
-        public float z;
-        public float w;
+        readonly float x;
+        readonly float y;
+        readonly float z;
+        readonly float w;
 
-        public Quaternion(float x, float y, float z, float w)
+        Quaternion(float x, float y, float z, float w)
         {
             this.x = x;
             this.y = y;

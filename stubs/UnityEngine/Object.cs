@@ -84,26 +84,10 @@ namespace UnityEngine
     /// </summary>
     public class Transform
     {
-        Transform parentTransform;
+        public Transform parent;
         public Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = new Vector3(1, 1, 1);
-
-        /// <summary>
-        /// Setting a parent keeps the world position and rotation, as in Unity.
-        /// </summary>
-        public Transform parent
-        {
-            get => parentTransform;
-            set
-            {
-                Vector3 worldPosition = position;
-                Quaternion worldRotation = rotation;
-                parentTransform = value;
-                position = worldPosition;
-                rotation = worldRotation;
-            }
-        }
 
         public Vector3 position
         {
