@@ -24,7 +24,7 @@ while ((line = Console.ReadLine()) != null)
         Console.WriteLine("skipped \"" + line + "\": " + (unknown != null ? "unknown key " + unknown : "the frame count is not a number"));
         continue;
     }
-    Host.Hold(keys);
+    Host.Hold(keys.ToArray());
     for (int i = 0; i < count; i++) Host.Frame();
     frames += count;
     Show();

@@ -35,9 +35,7 @@ namespace UnityEngine
         /// <summary>
         /// The keys held from the next frame on, until the host says otherwise.
         /// </summary>
-        public static void Hold(IEnumerable<KeyCode> keys) => Input.held = new HashSet<KeyCode>(keys);
-
-        public static void Hold(params KeyCode[] keys) => Hold((IEnumerable<KeyCode>)keys);
+        public static void Hold(params KeyCode[] keys) => Input.held = new HashSet<KeyCode>(keys);
 
         /// <summary>
         /// One frame: Start for new scripts, FixedUpdate, the physics step, coroutines waiting on
