@@ -9,8 +9,6 @@ public class DriftTests : World
     DriftCarController slider => scene.drift.GetComponent<DriftCarController>();
     Rigidbody body => scene.drift.GetComponent<Rigidbody>();
 
-    static float Along(Vector3 velocity, Vector3 direction) => velocity.x * direction.x + velocity.y * direction.y + velocity.z * direction.z;
-
     [Fact]
     public void The_drift_car_accelerates_drags_turns_about_its_rear_and_oversteers_about_its_front()
     {
@@ -43,7 +41,7 @@ public class DriftTests : World
         Play(1, KeyCode.W, KeyCode.Space, KeyCode.A);
         Vector3 right = scene.drift.transform.right;
         Play(1);
-        Assert.Equal(slider.oversteerAccelerationSpeed / body.mass * Host.step, Along(body.velocity, right), 2);
+        Assert.Equal(slider.oversteerAccelerationSpeed / body.mass * Host.step, Vector3.Dot(body.velocity, right), 2);
     }
 
     [Fact]

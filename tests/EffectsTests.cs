@@ -15,7 +15,7 @@ public class EffectsTests : World
         Vector3 before = effects.rearLeftTire.transform.up;
         Play(1, KeyCode.W);
         Vector3 after = effects.rearLeftTire.transform.up;
-        double spun = Math.Acos(Math.Min(1, before.x * after.x + before.y * after.y + before.z * after.z)) * 180 / Math.PI;
+        double spun = Math.Acos(Math.Min(1, Vector3.Dot(before, after))) * 180 / Math.PI;
         Assert.Equal(effects.speedInKPH, spun, 1);
         Assert.Equal(0.01f * effects.speedInKPH, effects.engine.volume, 4);
         float speed = scene.rwd.GetComponent<Rigidbody>().velocity.magnitude;
