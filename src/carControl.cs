@@ -84,6 +84,10 @@ public class carControl : MonoBehaviour {
 				carScript.ShiftGear(5);
 			}
 			
+			if(Input.GetKey(KeyCode.Space)) {
+				StartCoroutine(carScript.LoseGrip());
+			}
+			
 			if(Input.GetKey(KeyCode.W)) {
 				StartCoroutine(carScript.Accelerate());
 			}
@@ -106,9 +110,6 @@ public class carControl : MonoBehaviour {
 			}
 			
 			
-			if(Input.GetKey(KeyCode.Space)) {
-				StartCoroutine(carScript.LoseGrip());
-			}
 		}
 		//AWD/4WD
 		if (driveTrain == 1) {

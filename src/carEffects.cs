@@ -126,9 +126,9 @@ public class carEffects : MonoBehaviour
 		// Smoke only shows above 30 km/h; the sliding flag is set at any speed.
 		if( speedInKPH > 30 )
 			tireSmoke.gameObject.active = true;
-		// Each call holds its effect for a single frame, so callers must start it again every
-		// frame to keep it visible.
-		yield return new WaitForEndOfFrame();
+		// Each call holds its effect until the next physics step has read it, so callers must
+		// start it again every frame to keep it visible.
+		yield return new WaitForFixedUpdate();
 		tireSmoke.gameObject.active = false;
 		rearSliding = false;
 	}

@@ -42,7 +42,10 @@ public class CarTests : World
     {
         Play(150, KeyCode.W);
         Assert.Equal(1f, rwd.rearSlipAmount);
+        float speed = body.velocity.z;
+        rwd.driftAccelerationSpeed = 0;
         Play(1, KeyCode.W, KeyCode.Space);
+        Assert.True(body.velocity.z < speed);
         Assert.Equal(1 - rwd.rearSlipSpeed, rwd.rearSlipAmount, 4);
         Assert.Equal(rwd.rearSlipAmount / 2, Wheel(rwd.rearLeftTire).sidewaysFriction.stiffness);
         Assert.Equal(rwd.rearSlipAmount / 2, Wheel(rwd.rearRightTire).forwardFriction.stiffness);

@@ -39,11 +39,12 @@ public class EffectsTests : World
     }
 
     [Fact]
-    public void Below_30_kmh_the_rear_slides_without_smoke()
+    public void Below_30_kmh_the_rear_slides_without_smoke_and_the_engine_sound_holds()
     {
         var effects = scene.rwd.GetComponent<carEffects>();
         Play(30, KeyCode.W, KeyCode.Space);
         Assert.InRange(effects.speedInKPH, 1, 30);
         Assert.False(effects.tireSmoke.active);
+        Assert.Equal(0f, effects.engine.volume);
     }
 }
