@@ -87,7 +87,7 @@ public class car : MonoBehaviour
     public float currentHighestPossibleRearSlipAmount;
     [Tooltip("The absolute minimum possible rear slip. This is equal to the rear tires' starting forward traction values")]
     float absoluteMinRearSlip;
-    [Tooltip("The current amount of slip. This is different from 'currentHighestPossibleRearSlipAmount' because it is the actual slip while 'currentHighestPossibleRearSlipAmount' is the maximum possible slip at this speed. Also keep in mind that this is the forward slip which is equal to sideways slip * 2.")]
+    [Tooltip("The current amount of slip. This is different from 'currentHighestPossibleRearSlipAmount' because it is the actual slip while 'currentHighestPossibleRearSlipAmount' is the maximum possible slip at this speed.")]
     public float rearSlipAmount = 2f;
     public float rearSlipSpeed = 0.05f;
     public float rearSlipRecoverySpeed = 0.5f;
@@ -167,22 +167,22 @@ public class car : MonoBehaviour
         }
 
         //Slip management section:
-        float rearProductedSlipAmount = rearSlipAmount / 2;
+        float rearProductedSlipAmount = rearSlipAmount;
         WheelFrictionCurve rearLeftSideways = rearLeftTire.GetComponent<WheelCollider>().sidewaysFriction;
         rearLeftSideways.stiffness = rearProductedSlipAmount;
         rearLeftTire.GetComponent<WheelCollider>().sidewaysFriction = rearLeftSideways;
 
-        rearProductedSlipAmount = rearSlipAmount / 2;
+        rearProductedSlipAmount = rearSlipAmount;
         WheelFrictionCurve rearLeftForward = rearLeftTire.GetComponent<WheelCollider>().forwardFriction;
         rearLeftForward.stiffness = rearProductedSlipAmount;
         rearLeftTire.GetComponent<WheelCollider>().forwardFriction = rearLeftForward;
 
-        rearProductedSlipAmount = rearSlipAmount / 2;
+        rearProductedSlipAmount = rearSlipAmount;
         WheelFrictionCurve rearRightSideways = rearRightTire.GetComponent<WheelCollider>().sidewaysFriction;
         rearRightSideways.stiffness = rearProductedSlipAmount;
         rearRightTire.GetComponent<WheelCollider>().sidewaysFriction = rearRightSideways;
 
-        rearProductedSlipAmount = rearSlipAmount / 2;
+        rearProductedSlipAmount = rearSlipAmount;
         WheelFrictionCurve rearRightForward = rearRightTire.GetComponent<WheelCollider>().forwardFriction;
         rearRightForward.stiffness = rearProductedSlipAmount;
         rearRightTire.GetComponent<WheelCollider>().forwardFriction = rearRightForward;
@@ -256,6 +256,8 @@ public class car : MonoBehaviour
 
         yield return new WaitForFixedUpdate();
 
+        frontLeftTire.GetComponent<WheelCollider>().motorTorque = 0f;
+        frontRightTire.GetComponent<WheelCollider>().motorTorque = 0f;
         rearLeftTire.GetComponent<WheelCollider>().motorTorque = 0f;
         rearRightTire.GetComponent<WheelCollider>().motorTorque = 0f;
     }

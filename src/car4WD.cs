@@ -218,7 +218,7 @@ public class car4WD : MonoBehaviour
     /// </summary>
     public virtual IEnumerator LoseGrip()
     {
-        if (!(frontSlipAmount >= maxFrontSlip))
+        if (!(frontSlipAmount <= maxFrontSlip))
         {
             frontSlipAmount -= frontSlipSpeed;
         }
@@ -226,7 +226,7 @@ public class car4WD : MonoBehaviour
         {
             frontSlipAmount = maxFrontSlip;
         }
-        if (!(rearSlipAmount >= maxRearSlip))
+        if (!(rearSlipAmount <= maxRearSlip))
         {
             rearSlipAmount -= rearSlipSpeed;
         }

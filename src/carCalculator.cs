@@ -142,10 +142,12 @@ public virtual void FixedUpdate () {
 			if (hit.collider.gameObject.tag == detectableTag) { //Finds what its looking for!
 
 				rightRadarHitPosition = hit.point; //This is where the collider hits!
+				rightRadarHitDistance = Vector3.Distance (rightRadarPoint.gameObject.transform.position, rightRadarHitPosition);
 		    	rightRadarHitPointVisual.gameObject.transform.position = hit.point; 
 
 					// The number of samples is the forward hit distance divided by
-					// wallEstimateAccuracy; for example 30 / 3 gives 10 side casts.
+					// wallEstimateAccuracy, and the loop stops at the first sample past the hit;
+					// for example 31 / 3 gives 10 side casts.
 					for (int i=0; i < rightRadarHitDistance/wallEstimateAccuracy; i++) {
 						//CREATE THIS BLOCKS RAY
 						Ray leftRay = new Ray (rightRadarPoint.gameObject.transform.position, gameObject.transform.forward);
@@ -160,6 +162,7 @@ public virtual void FixedUpdate () {
 
 					if (rCPD < rightRadarHitDistance)
 						casefilePoint = leftRay.GetPoint (rCPD);
+					else break;
 
 						
 
@@ -219,6 +222,7 @@ public virtual void FixedUpdate () {
 			if (hit.collider.gameObject.tag == detectableTag) { //Finds what its looking for!
 
 				leftRadarHitPosition = hit.point; //This is where the collider hits!
+				leftRadarHitDistance = Vector3.Distance (leftRadarPoint.gameObject.transform.position, leftRadarHitPosition);
 				
 				leftRadarHitPointVisual.gameObject.transform.position = hit.point;
 
@@ -234,6 +238,7 @@ public virtual void FixedUpdate () {
 
 					if (lCPD < leftRadarHitDistance)
 						casefilePoint = leftRay.GetPoint (lCPD);
+					else break;
 					
 					//CREATE A NEW RAYCAST AND SEE IF IT HITS
 					if (Physics.Raycast(casefilePoint, -gameObject.transform.right, out hit, foreSight)) {

@@ -70,6 +70,8 @@ using UnityEngine;
 	// Use this for initialization
 	public virtual void Start () {
 		
+		leftRadarHitDistance = Vector3.Distance (leftRadarPoint.gameObject.transform.position, leftRadarHitPosition);
+		rightRadarHitDistance = Vector3.Distance (rightRadarPoint.gameObject.transform.position, rightRadarHitPosition);
 		lastLeftRadarHitDistance = leftRadarHitDistance;
 		lastRightRadarHitDistance = rightRadarHitDistance;
 		
@@ -151,9 +153,8 @@ using UnityEngine;
 			if (hit.collider.gameObject.tag == detectableTag) { //Finds what its looking for!
 
 				rightRadarHitPosition = hit.point; //This is where the collider hits!
+				rightRadarHitDistance = Vector3.Distance (rightRadarPoint.gameObject.transform.position, rightRadarHitPosition);
 
-				// The loop bound uses the distance from before this scan's hit, measured in
-				// Update; the first scan after start may run zero iterations.
 				for (int i=0; i < rightRadarHitDistance/wallEstimateAccuracy; i++) {
 					//CREATE THIS BLOCKS RAY
 					Ray rightRay = new Ray (rightRadarPoint.gameObject.transform.position, gameObject.transform.forward);
@@ -166,6 +167,7 @@ using UnityEngine;
 
 					if (rCPD < rightRadarHitDistance)
 						casefilePoint = rightRay.GetPoint (rCPD);
+					else break;
 
 					//CREATE A NEW RAYCAST AND SEE IF IT HITS
 					if (Physics.Raycast(casefilePoint, gameObject.transform.right, out hit, Mathf.Infinity)) {
@@ -254,6 +256,7 @@ using UnityEngine;
 			if (hit.collider.gameObject.tag == detectableTag) { //Finds what its looking for!
 
 				leftRadarHitPosition = hit.point; //This is where the collider hits!
+				leftRadarHitDistance = Vector3.Distance (leftRadarPoint.gameObject.transform.position, leftRadarHitPosition);
 
 					for (int i=0; i < leftRadarHitDistance/wallEstimateAccuracy; i++) {
 					//CREATE THIS BLOCKS RAY
@@ -268,6 +271,7 @@ using UnityEngine;
 
 						if (lCPD < leftRadarHitDistance)
 							casefilePoint = leftRay.GetPoint (lCPD);
+						else break;
 
 					//CREATE A NEW RAYCAST AND SEE IF IT HITS
 						if (Physics.Raycast(casefilePoint, -gameObject.transform.right, out hit, Mathf.Infinity)) {

@@ -190,7 +190,8 @@ public class AITests : World
         PlaceAt(101.2f, 0);
         Play(1, KeyCode.G);
         Assert.Equal(3.5f, computer.rightAverageDifference, 3);
-        Assert.Equal(0f, computer.leftAverageDifference);
+        // On the left the wall's 5.9 from nothing is left out; the bend then closes in by 0.66 and 1 a sample.
+        Assert.Equal((0.66f + 5) / 6, computer.leftAverageDifference, 2);
     }
 
     [Fact]
@@ -209,6 +210,9 @@ public class AITests : World
         PlaceAt(100, 110);
         calculator.LeftRadarScan();
         calculator.RightRadarScan(1);
+        // Side casts every 3 up to each new forward hit: 4.7 to the straight walls, then the bend closing in by 1.
+        Assert.Equal(2 * 4.7f + 4.373f + 3.373f + 2.373f + 1.373f + 0.373f, calculator.leftTotalDistance, 1);
+        Assert.Equal(8 * 4.7f, calculator.rightTotalDistance, 3);
         calculator.CalculateDistances();
         Assert.Equal(1, calculator.turnDir);
         Assert.InRange(calculator.distanceToWall, 20, 25);
@@ -257,10 +261,10 @@ public class AITests : World
         Play(1);
         second.turnDir = 1;
         second.StartCoroutine(second.GetCornerDegree());
-        Assert.Equal(5, computer.cornerDegree);
+        Assert.Equal(3, computer.cornerDegree);
         Assert.Equal(0, second.cornerDegree);
         Play(1);
-        Assert.Equal(5, second.cornerDegree);
+        Assert.Equal(3, second.cornerDegree);
         second.turnDir = 0;
         second.StartCoroutine(second.GetCornerDegree());
         Assert.Equal(4.7f, computer.rightAverageDifference, 3);

@@ -47,14 +47,14 @@ public class CarTests : World
         Play(1, KeyCode.W, KeyCode.Space);
         Assert.True(body.velocity.z < speed);
         Assert.Equal(1 - rwd.rearSlipSpeed, rwd.rearSlipAmount, 4);
-        Assert.Equal(rwd.rearSlipAmount / 2, Wheel(rwd.rearLeftTire).sidewaysFriction.stiffness);
-        Assert.Equal(rwd.rearSlipAmount / 2, Wheel(rwd.rearRightTire).forwardFriction.stiffness);
+        Assert.Equal(rwd.rearSlipAmount, Wheel(rwd.rearLeftTire).sidewaysFriction.stiffness);
+        Assert.Equal(rwd.rearSlipAmount, Wheel(rwd.rearRightTire).forwardFriction.stiffness);
         Play(20, KeyCode.W, KeyCode.Space);
         Assert.Equal(0.5f, rwd.gearedSlip, 4);
         Assert.Equal(rwd.gearedSlip, rwd.rearSlipAmount);
         Play(1, KeyCode.W);
         Assert.Equal(1f, rwd.rearSlipAmount, 4);
-        Assert.Equal(0.5f, Wheel(rwd.rearLeftTire).sidewaysFriction.stiffness, 4);
+        Assert.Equal(1f, Wheel(rwd.rearLeftTire).sidewaysFriction.stiffness, 4);
     }
 
     [Fact]

@@ -38,10 +38,10 @@ public class FourWheelDriveTests : World
         Assert.True(awd.rightSignal.active);
 
         Play(1, KeyCode.Space);
-        Assert.Equal(awd.maxFrontSlip, awd.frontSlipAmount);
-        Assert.Equal(awd.maxRearSlip, Wheel(awd.rearLeftTire).sidewaysFriction.stiffness);
+        Assert.Equal(1 - awd.frontSlipSpeed, awd.frontSlipAmount, 4);
+        Assert.Equal(1 - awd.rearSlipSpeed, Wheel(awd.rearLeftTire).sidewaysFriction.stiffness, 4);
         Assert.True(awd.tireSmoke.active);
-        Play(1);
+        Play(2);
         Assert.Equal(1f, awd.frontSlipAmount);
         Assert.Equal(1f, Wheel(awd.frontLeftTire).sidewaysFriction.stiffness);
         Assert.False(awd.tireSmoke.active || awd.rearLights.active || awd.rightSignal.active);
@@ -58,7 +58,7 @@ public class FourWheelDriveTests : World
     }
 
     [Fact]
-    public void Below_30_kmh_Space_makes_no_smoke_and_grip_recovers_step_by_step_to_the_resting_stiffness()
+    public void Below_30_kmh_Space_makes_no_smoke_and_grip_steps_down_to_the_max_slip_and_back_up_to_the_resting_stiffness()
     {
         Wheel(awd.rearLeftTire).sidewaysFriction.stiffness = 2;
         Wheel(awd.rearRightTire).sidewaysFriction.stiffness = 2;
@@ -66,6 +66,8 @@ public class FourWheelDriveTests : World
         Assert.Equal(2f, awd.rearSlipAmount);
         Play(6, KeyCode.Space);
         Assert.False(awd.tireSmoke.active);
+        Assert.Equal(2 - 6 * awd.rearSlipSpeed, awd.rearSlipAmount, 4);
+        Play(30, KeyCode.Space);
         Assert.Equal(awd.maxRearSlip, awd.rearSlipAmount);
         Play(1);
         Assert.Equal(awd.maxRearSlip + awd.rearSlipRecoverySpeed, awd.rearSlipAmount);
