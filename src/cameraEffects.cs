@@ -21,7 +21,7 @@ public class cameraEffects : MonoBehaviour
 
     public void Start()
     {
-        var cameraComponent = cam.gameObject.GetComponent<Camera>() as Camera;
+        var cameraComponent = cam.gameObject.GetComponent<Camera>();
         // Truncated to an int, so a starting view such as 60.5 becomes 60.
         startFOV = (int)cameraComponent.fov;
         maxFOV = startFOV + maxFOVAdditive;
@@ -30,7 +30,7 @@ public class cameraEffects : MonoBehaviour
     // Update is called once per frame
     public void Update()
     {
-        var cameraComponent = cam.gameObject.GetComponent<Camera>() as Camera;
+        var cameraComponent = cam.gameObject.GetComponent<Camera>();
         // 3.6 converts metres per second to km/h, truncated to whole km/h.
         speedInKPH = (int)(GetComponent<Rigidbody>().velocity.magnitude * 3.6f);
 
@@ -47,7 +47,7 @@ public class cameraEffects : MonoBehaviour
         // to the range 0 to 1, so the widest view is reached at FOVCalculator m/s. For example,
         // with FOVCalculator 40, speed 20 m/s, startFOV 60 and maxFOVAdditive 20, the target is
         // 70.
-        float minSpeedInMS = ((float)speedInKPH / 3.6f) / FOVCalculator;
-        FOV = Mathf.Lerp(startFOV, maxFOV, minSpeedInMS);
+        float calculateFOV = (speedInKPH / 3.6f) / FOVCalculator;
+        FOV = Mathf.Lerp(startFOV, maxFOV, calculateFOV);
     }
 }

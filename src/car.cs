@@ -167,24 +167,20 @@ public class car : MonoBehaviour
         }
 
         //Slip management section:
-        float rearProductedSlipAmount = rearSlipAmount;
         WheelFrictionCurve rearLeftSideways = rearLeftTire.GetComponent<WheelCollider>().sidewaysFriction;
-        rearLeftSideways.stiffness = rearProductedSlipAmount;
+        rearLeftSideways.stiffness = rearSlipAmount;
         rearLeftTire.GetComponent<WheelCollider>().sidewaysFriction = rearLeftSideways;
 
-        rearProductedSlipAmount = rearSlipAmount;
         WheelFrictionCurve rearLeftForward = rearLeftTire.GetComponent<WheelCollider>().forwardFriction;
-        rearLeftForward.stiffness = rearProductedSlipAmount;
+        rearLeftForward.stiffness = rearSlipAmount;
         rearLeftTire.GetComponent<WheelCollider>().forwardFriction = rearLeftForward;
 
-        rearProductedSlipAmount = rearSlipAmount;
         WheelFrictionCurve rearRightSideways = rearRightTire.GetComponent<WheelCollider>().sidewaysFriction;
-        rearRightSideways.stiffness = rearProductedSlipAmount;
+        rearRightSideways.stiffness = rearSlipAmount;
         rearRightTire.GetComponent<WheelCollider>().sidewaysFriction = rearRightSideways;
 
-        rearProductedSlipAmount = rearSlipAmount;
         WheelFrictionCurve rearRightForward = rearRightTire.GetComponent<WheelCollider>().forwardFriction;
-        rearRightForward.stiffness = rearProductedSlipAmount;
+        rearRightForward.stiffness = rearSlipAmount;
         rearRightTire.GetComponent<WheelCollider>().forwardFriction = rearRightForward;
 
         //Slip management

@@ -312,8 +312,7 @@ public class carAI : MonoBehaviour
         // acos of the gap in depth over the distance between the hit points. Hits 2 apart with a
         // depth difference of 1 give acos(0.5) = 60 degrees. Equal depths give 90 degrees, and a
         // hypotenuse of 0 gives NaN.
-        var angleCalc = Mathf.Acos(opposite / hypotenuse);
-        angle = (angleCalc) * (180 / 3.1415926f);
+        angle = Mathf.Acos(opposite / hypotenuse) * Mathf.Rad2Deg;
     }
     
     public virtual void Main()

@@ -170,9 +170,7 @@ public virtual void FixedUpdate () {
 						if (Physics.Raycast(casefilePoint, gameObject.transform.right, out hit, foreSight)) {
 							if (hit.collider.tag == detectableTag) {
 
-								float tathits = Vector3.Distance (casefilePoint, rightRadarPoint.gameObject.transform.position);
 								float tathiii = Vector3.Distance (hit.point, casefilePoint); //this is the important one
-								float tatiii = Vector3.Distance (hit.point, rightRadarPoint.gameObject.transform.position);
 
 								// Sums the sideways gaps to the wall; a larger total than the
 								// opposite side suggests the open side of a corner.
@@ -246,9 +244,7 @@ public virtual void FixedUpdate () {
 						if (hit.collider.tag == detectableTag) {
 							
 							
-							float tathits = Vector3.Distance (casefilePoint, leftRadarPoint.gameObject.transform.position);
 							float tathiii = Vector3.Distance (hit.point, casefilePoint);
-							float tatiii = Vector3.Distance (hit.point, leftRadarPoint.gameObject.transform.position);
 							
 							leftTotalDistance += tathiii;
 
@@ -344,7 +340,6 @@ public virtual void CornerDecision () {
 		
 		// Acos needs opposite / hypotenuse within -1..1; outside that, or with a zero hypotenuse,
 		// angle becomes NaN and the drift test fails.
-		float	something = Mathf.Acos (opposite / hypotenuse);
-	angle = something * Mathf.Rad2Deg;
+		angle = Mathf.Acos (opposite / hypotenuse) * Mathf.Rad2Deg;
 	}
 }
