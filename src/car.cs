@@ -13,13 +13,13 @@ public class car : MonoBehaviour
     [Header("Setup")]
     public Rigidbody rigidBodyPhysics;
     public GameObject frontRightTire;
-    object frontRightTirePhysics;
+    WheelCollider frontRightTirePhysics;
     public GameObject frontLeftTire;
-    object frontLeftTirePhysics;
+    WheelCollider frontLeftTirePhysics;
     public GameObject rearLeftTire;
-    object rearLeftTirePhysics;
+    WheelCollider rearLeftTirePhysics;
     public GameObject rearRightTire;
-    object rearRightTirePhysics;
+    WheelCollider rearRightTirePhysics;
 
 
     [Header("Acceleration Stats")]

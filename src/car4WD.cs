@@ -8,13 +8,13 @@ public class car4WD : MonoBehaviour
     [Header("Setup")]
     public Rigidbody rigidBodyPhysics;
     public GameObject frontRightTire;
-    private object frontRightTirePhysics;
+    private WheelCollider frontRightTirePhysics;
     public GameObject frontLeftTire;
-    private object frontLeftTirePhysics;
+    private WheelCollider frontLeftTirePhysics;
     public GameObject rearLeftTire;
-    private object rearLeftTirePhysics;
+    private WheelCollider rearLeftTirePhysics;
     public GameObject rearRightTire;
-    private object rearRightTirePhysics;
+    private WheelCollider rearRightTirePhysics;
     [Header("Speed Stats")]
     public float accelerationSpeed = 22000;
     public int reverseSpeed = 5000;
@@ -108,18 +108,18 @@ public class car4WD : MonoBehaviour
         this.steerAngle = Mathf.Lerp(highestSteerAngle, lowestSteerAngle, calculateSteerAngle);
         // WheelFrictionCurve is a struct. A copy has to be changed and then assigned back, because
         // setting stiffness on the property directly would not reach the collider.
-        WheelFrictionCurve sidewaysFriction = frontLeftTire.GetComponent<WheelCollider>().sidewaysFriction;
-        sidewaysFriction.stiffness = this.frontSlipAmount;
-        frontLeftTire.GetComponent<WheelCollider>().sidewaysFriction = sidewaysFriction;
-        WheelFrictionCurve sidewaysFriction2 = this.frontRightTire.GetComponent<WheelCollider>().sidewaysFriction;
-        sidewaysFriction2.stiffness = this.frontSlipAmount;
-        this.frontRightTire.GetComponent<WheelCollider>().sidewaysFriction = sidewaysFriction2;
-        WheelFrictionCurve sidewaysFriction3 = this.rearLeftTire.GetComponent<WheelCollider>().sidewaysFriction;
-        sidewaysFriction3.stiffness = this.rearSlipAmount;
-        this.rearLeftTire.GetComponent<WheelCollider>().sidewaysFriction = sidewaysFriction3;
-        WheelFrictionCurve sidewaysFriction4 = this.rearRightTire.GetComponent<WheelCollider>().sidewaysFriction;
-        sidewaysFriction4.stiffness = this.rearSlipAmount;
-        this.rearRightTire.GetComponent<WheelCollider>().sidewaysFriction = sidewaysFriction4;
+        WheelFrictionCurve frontLeftSideways = frontLeftTire.GetComponent<WheelCollider>().sidewaysFriction;
+        frontLeftSideways.stiffness = this.frontSlipAmount;
+        frontLeftTire.GetComponent<WheelCollider>().sidewaysFriction = frontLeftSideways;
+        WheelFrictionCurve frontRightSideways = this.frontRightTire.GetComponent<WheelCollider>().sidewaysFriction;
+        frontRightSideways.stiffness = this.frontSlipAmount;
+        this.frontRightTire.GetComponent<WheelCollider>().sidewaysFriction = frontRightSideways;
+        WheelFrictionCurve rearLeftSideways = this.rearLeftTire.GetComponent<WheelCollider>().sidewaysFriction;
+        rearLeftSideways.stiffness = this.rearSlipAmount;
+        this.rearLeftTire.GetComponent<WheelCollider>().sidewaysFriction = rearLeftSideways;
+        WheelFrictionCurve rearRightSideways = this.rearRightTire.GetComponent<WheelCollider>().sidewaysFriction;
+        rearRightSideways.stiffness = this.rearSlipAmount;
+        this.rearRightTire.GetComponent<WheelCollider>().sidewaysFriction = rearRightSideways;
         if (useAntiRoll)
         {
             this.AntiSway(frontLeftTire);

@@ -150,7 +150,7 @@ public virtual void FixedUpdate () {
 					// for example 31 / 3 gives 10 side casts.
 					for (int i=0; i < rightRadarHitDistance/wallEstimateAccuracy; i++) {
 						//CREATE THIS BLOCKS RAY
-						Ray leftRay = new Ray (rightRadarPoint.gameObject.transform.position, gameObject.transform.forward);
+						Ray rightRay = new Ray (rightRadarPoint.gameObject.transform.position, gameObject.transform.forward);
 
 						//GENERATE THIS BLOCK'S CASEFILE POSITION BASED ON INTERVAL, UPDATE LAST CPD
 						rCPD = (int) (rLCPD + sideWallCheckInterval);
@@ -161,7 +161,7 @@ public virtual void FixedUpdate () {
 						//GET THIS ESTIMATION'S POINT IF CPD IS WITHIN RADAR HIT DISTANCE (end of path)
 
 					if (rCPD < rightRadarHitDistance)
-						casefilePoint = leftRay.GetPoint (rCPD);
+						casefilePoint = rightRay.GetPoint (rCPD);
 					else break;
 
 						
@@ -170,11 +170,11 @@ public virtual void FixedUpdate () {
 						if (Physics.Raycast(casefilePoint, gameObject.transform.right, out hit, foreSight)) {
 							if (hit.collider.tag == detectableTag) {
 
-								float tathiii = Vector3.Distance (hit.point, casefilePoint); //this is the important one
+								float sideDistance = Vector3.Distance (hit.point, casefilePoint);
 
 								// Sums the sideways gaps to the wall; a larger total than the
 								// opposite side suggests the open side of a corner.
-								rightTotalDistance += tathiii;
+								rightTotalDistance += sideDistance;
 
 
 								// Compared against the left total from the latest left scan, which
@@ -244,9 +244,9 @@ public virtual void FixedUpdate () {
 						if (hit.collider.tag == detectableTag) {
 							
 							
-							float tathiii = Vector3.Distance (hit.point, casefilePoint);
+							float sideDistance = Vector3.Distance (hit.point, casefilePoint);
 							
-							leftTotalDistance += tathiii;
+							leftTotalDistance += sideDistance;
 
 
 								if (leftTotalDistance > rightTotalDistance) {

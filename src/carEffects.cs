@@ -85,7 +85,7 @@ public class carEffects : MonoBehaviour
 		tire.gameObject.transform.Rotate( speedInKPH, 0f, 0f );
 	}
 
-	public virtual void Suspension( GameObject tire, object tireRadius, object maximumSuspensionDistance, object suspensionSpeed ) {
+	public virtual void Suspension( GameObject tire, float tireRadius, float maximumSuspensionDistance, float suspensionSpeed ) {
 		RaycastHit hitInfo;
 		if( Physics.Raycast( tire.gameObject.transform.position, -tire.gameObject.transform.up, out hitInfo, 100f ) ) {
 			float distanceToGround = Vector3.Distance( hitInfo.point, tire.gameObject.transform.position );

@@ -5,11 +5,11 @@ using UnityEngine;
 public class simplifiedFrontTires : MonoBehaviour {
 public GameObject frontRightTire;
 
-private object frontRightTirePhysics;
+private WheelCollider frontRightTirePhysics;
 
 public GameObject frontLeftTire;
 
-private object frontLeftTirePhysics;
+private WheelCollider frontLeftTirePhysics;
 
 [Space]
 public float divisor = 2;
