@@ -66,7 +66,7 @@ public class car4WD : MonoBehaviour
         rigidBodyPhysics = GetComponent<Rigidbody>();
         frontLeftTirePhysics = frontLeftTire.GetComponent<WheelCollider>();
         // This reads the collider from the left tire object, not the right one, so it is the same
-        // reference that line 69 stores.
+        // reference that frontLeftTirePhysics stores.
         frontRightTirePhysics = frontLeftTire.GetComponent<WheelCollider>();
         rearLeftTirePhysics = rearLeftTire.GetComponent<WheelCollider>();
         rearRightTirePhysics = rearRightTire.GetComponent<WheelCollider>();

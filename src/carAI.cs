@@ -284,7 +284,7 @@ public class carAI : MonoBehaviour
         rightSidewaysRadarHitDistance = Vector3.Distance(rightRadarPoint.gameObject.transform.position, rightSidewaysRadarHitPosition);
         rightDiagonalRadarHitDistance = Vector3.Distance(rightRadarPoint.gameObject.transform.position, rightDiagonalRadarHitPosition);
 
-        // Keeps the larger of the two forward distances.
+        // Keeps the smaller (nearer) of the two forward distances.
         if (!(rightRadarHitDistance >= leftRadarHitDistance))
             distanceToWall = rightRadarHitDistance;
         else
